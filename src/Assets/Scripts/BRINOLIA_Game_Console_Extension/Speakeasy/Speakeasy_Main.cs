@@ -78,7 +78,7 @@ public class Speakeasy_Main : MonoBehaviour
             characterOn++;
             audioSrc.PlayOneShot(textScrollBoop);
         }
-        else if (characterOn >= currentNode.nodeText.Length)
+        else if (characterOn > currentNode.nodeText.Length)
         {
             characterOn = 0;
             scrollingMessage = false;
