@@ -197,7 +197,7 @@ public class Host
 	}
 
 	// the active component whose hierarchy path ends with name.
-	public static T Find<T>(string name)
+	static T Find<T>(string name)
 	{
 		foreach (GameObject go in Engine.Active())
 			if (("/" + PathOf(go)).EndsWith("/" + name) && go.GetComponent<T>() is T found)

@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Return, Space, BackQuote, UpArrow, DownArrow }
+	public enum KeyCode { Return, Space, BackQuote, UpArrow, DownArrow }
 
 	public class SerializeField : Attribute { }
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
