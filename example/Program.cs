@@ -11,7 +11,7 @@ public class Host
 {
 	public BRINOLIA_Game_Console console;
 	public Speakeasy_Main speakeasy;
-	public Speakeasy_Editor_OHGODKILLTHISMONSTROSITY editor;
+	public Speakeasy_Editor editor;
 	public GameObject player, npc;
 	Dictionary<string, string> shown = new Dictionary<string, string>();
 
@@ -61,7 +61,7 @@ public class Host
 		speakeasy.dialogPanel.SetActive(false);
 
 		GameObject editorObject = new GameObject("SpeakeasyEditor");
-		editor = editorObject.AddComponent<Speakeasy_Editor_OHGODKILLTHISMONSTROSITY>();
+		editor = editorObject.AddComponent<Speakeasy_Editor>();
 		editor.speakeasyMain = speakeasy;
 		GameObject window = editor.editorWindow = Child("EditorWindow", editorObject);
 		editor.nodeName = Child("NodeName", window).AddComponent<Text>();

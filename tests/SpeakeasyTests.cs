@@ -43,6 +43,11 @@ public class SpeakeasyTests
 			shown = now;
 		}
 		Assert.Equal("Evening, stranger.", shown);
+		// a response picked while the speech scrolls starts the next speech from its first character.
+		host.Act("click Responses/0", "wait 2.5", "click Responses/0", "wait 0.2");
+		Assert.Equal("E", host.Shows(Speech));
+		host.Act("wait 3");
+		Assert.Equal("Evening, stranger.", host.Shows(Speech));
 	}
 
 	[Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Speakeasy_Editor_OHGODKILLTHISMONSTROSITY : MonoBehaviour
+public class Speakeasy_Editor : MonoBehaviour
 {
 	public Speakeasy_Main speakeasyMain;
 	public Speakeasy_node currentNode;

@@ -173,6 +173,7 @@ public class Speakeasy_Main : MonoBehaviour
     void setNpcSpeech()
     {
         // populate with full speech.
+        characterOn = 0;
         scrollingMessage = true;
     }
 
