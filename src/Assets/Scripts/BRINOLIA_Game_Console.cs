@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Net.Mime;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -118,13 +117,13 @@ public class BRINOLIA_Game_Console : MonoBehaviour
 
 	void playerCommand(string command)
 	{
-		cashCommand();
+		cacheCommand();
 		consoleOutput.text += "\n" + command;
 		consoleOutput.text += "\n" +  ExecuteCommand(command);
 	}
 	
 	// this is a module for caching commands so that you can modify them/search back in history. useful for command changes. 
-	void cashCommand()
+	void cacheCommand()
 	{
 		for (int s = previousCommands.Length - 1; s >= 0; s--)
 		{
