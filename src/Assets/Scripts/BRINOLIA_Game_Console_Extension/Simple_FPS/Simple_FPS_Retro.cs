@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class Simple_FPS_Retro : MonoBehaviour
 {
-	CharacterController dudeGuy;
+	CharacterController characterController;
 
 	public float speed = 1f;
 	public float turnSpeed = 1f;
 
     void Start()
 	{
-		dudeGuy = GetComponent<CharacterController>();
+		characterController = GetComponent<CharacterController>();
 	}
 
 	// Update is called once per frame
@@ -19,7 +19,7 @@ public class Simple_FPS_Retro : MonoBehaviour
 		{
 			return;
 		}
-		dudeGuy.SimpleMove(transform.forward * Input.GetAxis("Vertical") * speed);
+		characterController.SimpleMove(transform.forward * Input.GetAxis("Vertical") * speed);
 		transform.Rotate(0, Input.GetAxis("Horizontal") * turnSpeed, 0);
 	}
 }
