@@ -268,8 +268,8 @@ public class Speakeasy_Editor : MonoBehaviour
 
 	public void saveSpeakeasyFile()
 	{
-		string saveString = Application.streamingAssetsPath + "/speakeasy/" + saveAs.text + ".json";
-		Debug.Log("AssetPath: " + saveString);
-		File.WriteAllText(saveString, speakeasyMain.saveSpeakeasyJSON());
+		string savePath = Application.streamingAssetsPath + "/speakeasy/" + saveAs.text + ".json";
+		Debug.Log("AssetPath: " + savePath);
+		File.WriteAllText(savePath, speakeasyMain.saveSpeakeasyJSON());
 	}
 }

@@ -271,8 +271,8 @@ public class Speakeasy_Main : MonoBehaviour
 
     public void loadSpeakeasyFile(string filename)
 	{
-        string loadString = Application.streamingAssetsPath + "/speakeasy/" + filename;
-        string fileString = File.ReadAllText(loadString);
+        string loadPath = Application.streamingAssetsPath + "/speakeasy/" + filename;
+        string fileString = File.ReadAllText(loadPath);
 
         loadNodesFromArray(JsonUtility.FromJson<nodeCollectionForSaving>(fileString).packageNodes);
     }
