@@ -1,5 +1,5 @@
 // A stand-in for the Unity engine, which can't run here: only the types and members that the scripts in
-// src/Assets/Scripts call, doing plainly the engine behaviour they rely on (see ../shared/GAPS.md).
+// src/Assets/Scripts call, doing plainly the engine behaviour they rely on.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
